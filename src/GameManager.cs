@@ -25,11 +25,11 @@ public class GameManager : MonoBehaviour
     InterstitialAd mInterstitial;
     bool mIsShowInterstitialAd;
 
-    string rankingTotalID = "YOUR_LEADERBOARD_TOTAL_ID";
-    string rankingCumulativeID = "YOUR_LEADERBOARD_CUMULATIVE_ID";
-    string rankingPeopleID = "YOUR_LEADERBOARD_PEOPLE_ID";
-    string rankingVehiclesID = "YOUR_LEADERBOARD_VEHICLES_ID";
-    string rankingSignID = "YOUR_LEADERBOARD_SIGN_ID";
+    string rankingTotalID = GPGSIds.leaderboard_total_points;
+    string rankingCumulativeID = GPGSIds.leaderboard_cumulative_points;
+    string rankingPeopleID = GPGSIds.leaderboard_people;
+    string rankingVehiclesID = GPGSIds.leaderboard_vehicle;
+    string rankingSignID = GPGSIds.leaderboard_sign;
 
     void Awake()
     {

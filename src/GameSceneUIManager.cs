@@ -7,7 +7,6 @@ using UnityEngine.SceneManagement;
 
 using GoogleMobileAds.Api;
 using GooglePlayGames;
-using GooglePlayGames.BasicApi;
 
 //選ぶ階のデリゲートたち
 public delegate void SelectStage(int n);

@@ -4,14 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
 
-public enum Category
-{
-    None = 0,
-    People = 1,
-    Vehicle = 2,
-    Sign = 3,
-}
-
 public class Obstacle : MonoBehaviour
 {
     public Category Category = Category.None;
