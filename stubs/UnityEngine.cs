@@ -192,13 +192,26 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(string methodName)
 		{
-			return StartCoroutine((IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, null));
+			return StartCoroutine((IEnumerator)findMethod(methodName).Invoke(this, null));
 		}
 
 		//Awake・Start・Updateなどのメッセージを呼ぶ
 		internal void SendMessage(string methodName, params object[] args)
 		{
-			GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(this, args);
+			findMethod(methodName)?.Invoke(this, args);
+		}
+
+		//型とメソッド名ごとに一度だけ探す（Updateは毎フレーム呼ばれる）
+		static Dictionary<(Type, string), MethodInfo> sMethods = new Dictionary<(Type, string), MethodInfo>();
+
+		MethodInfo findMethod(string methodName)
+		{
+			var key = (GetType(), methodName);
+			if (!sMethods.TryGetValue(key, out var method))
+			{
+				sMethods[key] = method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			}
+			return method;
 		}
 	}
 
