@@ -33,8 +33,8 @@ public class Player : MonoBehaviour
     int mLevel;
     float zDistance = 0.7f;
     /// <summary>
-    /// Index is the level; NextLevelXp is the xp needed within that level. Level rises past the
-    /// last entry would go out of range.
+    /// Index is the level; NextLevelXp is the xp needed within that level. The level stops at
+    /// the last entry.
     /// </summary>
     List<PlayerLevelDefines> mPlayerLevelDefines = new List<PlayerLevelDefines>()
     {
@@ -234,7 +234,7 @@ public class Player : MonoBehaviour
 
         // At most one level per call; leftover xp carries over, e.g. 8 plus 5 at level 0 gives
         // level 1 with 3 xp.
-        if (mCurrentXp >= NextXp)
+        if (mCurrentXp >= NextXp && mLevel < mPlayerLevelDefines.Count - 1)
         {
             mCurrentXp -= NextXp;
             mLevel += 1;

@@ -66,6 +66,9 @@ public class RuleTests
 		Assert.Equal(1.28f, GameObject.Find("PlayerControlTarget").GetComponent<PlayerControl>().PlayerSpeed);
 		Assert.Equal(0.72f, GameObject.Find("Sphere").transform.localScale.x);
 		Assert.Equal(2.65f, player.playerCamera.transform.localPosition.y);
+		for (var i = 0; i < 9; i++)
+			player.AddXp(3000);
+		Assert.Equal(10, player.Level);
 	}
 
 	[Fact]
