@@ -17,7 +17,7 @@ public class GameState
     {
         get
         {
-            return Level == 4 && Stage == 7;
+            return Level == GameDefines.MaxLevel - 1 && Stage == GameDefines.MaxStage - 1;
         }
     }
 

@@ -42,9 +42,9 @@ public class LevelManager
     public void SetupStage(int iLevel, int iStage)
     {
         // Levels 0 to 4 only; a higher level leaves the previous stage in place.
-        if (iLevel >= 5)
+        if (iLevel >= GameDefines.MaxLevel)
         {
-            Debug.LogError("i_level >= BowlingDefines.NUM_LEVEL");
+            Debug.LogError("iLevel >= GameDefines.MaxLevel");
             return;
         }
 
