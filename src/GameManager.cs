@@ -181,10 +181,9 @@ public class GameManager : MonoBehaviour
         ScoreManager.Reset();
         mUIManager.ShowUI(Step.Game);
 
-        var stage = iStage;
-        // The stage argument is overwritten by a random yaw among 45, 135, 225 and 315 degrees,
+        // The stage argument is ignored for a random yaw among 45, 135, 225 and 315 degrees,
         // e.g. Random.Range 2 gives 2*90+45 = 225.
-        stage = Random.Range(0, 4) * 90 + 45;
+        var stage = Random.Range(0, 4) * 90 + 45;
 
         // An interstitial already shown is used up, so a new one is loaded before the next result.
         if (mIsShowInterstitialAd)

@@ -102,9 +102,8 @@ public class LevelManager
     void createStage(int iLevel, int iStage)
     {
         var stagePrefab = Resources.Load("Stage/SciFiCity");
-        var stage = iStage;
         // iStage is a yaw in degrees, so the same map is rotated to vary the layout.
-        var rotation = Quaternion.Euler(0, stage, 0);
+        var rotation = Quaternion.Euler(0, iStage, 0);
         var mapInstance = GameObject.Instantiate(stagePrefab, Vector3.zero, rotation) as GameObject;
         mapInstance.transform.parent = mStageRootGO.transform;
 

@@ -96,12 +96,10 @@ public class Obstacle : MonoBehaviour
         }
         else if (mAgent != null && !isInTrigger && mAgent.enabled && mAgent.isOnNavMesh && !mAgent.pathPending)
         {
+            // Moves to the next patrol point once within 0.5 units of the current one.
+            if (mAgent.remainingDistance <= 0.5f)
             {
-                // Moves to the next patrol point once within 0.5 units of the current one.
-                if (mAgent.remainingDistance <= 0.5f)
-                {
-                    GotoNextPoint();
-                }
+                GotoNextPoint();
             }
         }
     }
@@ -175,7 +173,6 @@ public class Obstacle : MonoBehaviour
             points.Add(pattern.GetChild(i));
         }
         mPoints = points.ToArray();
-        int savedDestIndex;
 
         // Starts patrol at the closest point so the agent does not cross the map first.
         int minIndex = 0;
@@ -189,10 +186,9 @@ public class Obstacle : MonoBehaviour
                 minIndex = i;
             }
         }
-        savedDestIndex = minIndex;
 
-        mAgent.destination = mPoints[savedDestIndex].position;
-        mDestIndex = savedDestIndex;
+        mAgent.destination = mPoints[minIndex].position;
+        mDestIndex = minIndex;
     }
 
     void GotoNextPoint()

@@ -35,7 +35,7 @@ public class TextEffect : BaseMeshEffect
             UIVertex uiVertex2 = vertexList[i + 3];
 
             // Each glyph turns about its own midpoint rather than the text's centre.
-            Vector2 center = Vector2.Lerp((Vector2)uiVertex.position, (Vector2)uiVertex2.position, 0.5f);
+            Vector2 center = Vector2.Lerp(uiVertex.position, uiVertex2.position, 0.5f);
 
             for (int j = 0; j < 6; j++)
             {
@@ -44,7 +44,7 @@ public class TextEffect : BaseMeshEffect
                 // Standard 2D rotation of the offset by angle degrees.
                 Vector2 post = new Vector2(dis.x * Mathf.Cos(angle * Mathf.Deg2Rad) - dis.y * Mathf.Sin(angle * Mathf.Deg2Rad), dis.x * Mathf.Sin(angle * Mathf.Deg2Rad) + dis.y * Mathf.Cos(angle * Mathf.Deg2Rad));
 
-                vertex.position = (Vector3)(post + center);
+                vertex.position = post + center;
                 vertexList[i + j] = vertex;
             }
         }
