@@ -80,9 +80,9 @@ public class LevelManager
 
     public void setupObstacles()
     {
-        var obstacleRootGO = GameObject.FindGameObjectsWithTag("Obstacle");
+        var obstacleGOs = GameObject.FindGameObjectsWithTag("Obstacle");
         var obstacleList = new List<Obstacle>();
-        foreach (var go in obstacleRootGO)
+        foreach (var go in obstacleGOs)
         {
             var obstacle = go.GetComponent<Obstacle>();
             if (obstacle != null)

@@ -272,7 +272,7 @@ public class Player : MonoBehaviour
         var newScale = 0.005f * baseScale;
         mPointCanvasGO.transform.localScale = new Vector3(newScale, newScale, newScale);
         mPointCanvasGO.transform.localPosition = new Vector3(0, pointUIBaseY, 0);
-        var xpUIBaseY = hasNotch ? sphereY * 0.65f : sphereY * ArrowRadius;
+        var xpUIBaseY = hasNotch ? sphereY * 0.65f : sphereY * 0.7f;
         mXPCanvasGO.transform.localScale = new Vector3(newScale, newScale, newScale);
         mXPCanvasGO.transform.localPosition = new Vector3(0, xpUIBaseY, 0);
 

@@ -244,24 +244,24 @@ public class UIManager : MonoBehaviour
 
 
 		//日本語と英語ではつける単位が異なる
-		string PeopleScore = string.Empty;
-		string VehicleScore = string.Empty;
-		string SignScore = string.Empty;
+		string PeopleUnit = string.Empty;
+		string VehicleUnit = string.Empty;
+		string SignUnit = string.Empty;
 		// English shows bare counts; only Japanese adds counter suffixes.
 		if (Application.systemLanguage == SystemLanguage.Japanese)
 		{
-			PeopleScore = " 人";
-			VehicleScore = " 台";
-			SignScore = " 個";
+			PeopleUnit = " 人";
+			VehicleUnit = " 台";
+			SignUnit = " 個";
 		}
 		//人の数
-		GameObject.Find("PeopleText").GetComponent<Text>().text = ScoreManager.People + PeopleScore;
+		GameObject.Find("PeopleText").GetComponent<Text>().text = ScoreManager.People + PeopleUnit;
 
 		//自動車の数
-		GameObject.Find("VehicleText").GetComponent<Text>().text = ScoreManager.Vehicle + VehicleScore;
+		GameObject.Find("VehicleText").GetComponent<Text>().text = ScoreManager.Vehicle + VehicleUnit;
         
 		//設置物の数
-		GameObject.Find("SignText").GetComponent<Text>().text = ScoreManager.Sign + SignScore;
+		GameObject.Find("SignText").GetComponent<Text>().text = ScoreManager.Sign + SignUnit;
     }
 
 	//現在のシーンに合わせたゲームオブジェクトの名前を取得する
